@@ -8,6 +8,7 @@ using 百度主动推送;
 
 public class DBOptionTests
 {
+    const string Ms = "Server=127.0.0.1;Database=demo;User Id=demo;Password=demo";
     const string My = "server=127.0.0.1;user id=demo;password=demo;database=demo";
     static readonly string File = Path.Combine(Path.GetTempPath(), "dboption-tests.db");
     static readonly string Acc = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + File;
@@ -34,6 +35,22 @@ public class DBOptionTests
     }
 
     static string[] Names(DataTable table) => table.Rows.Cast<DataRow>().Select(r => r["name"].ToString()).ToArray();
+
+    [Fact]
+    public void SqlServerCheck()
+    {
+        Assert.True(db.ISMSConnection(Ms));
+        Assert.False(db.ISMSConnection(Ms.Replace("Password=demo", "Password=wrong")));
+        Assert.Contains("Access denied", db.errMessage);
+    }
+
+    [Fact]
+    public void SqlServerQuery()
+    {
+        Assert.Equal(new[] { "ann", "bob" }, Names(db.getMSTable(Ms, "select name from people order by id")));
+        Assert.Null(db.getMSTable(Ms, "select * from missing"));
+        Assert.Contains("missing", db.errMessage);
+    }
 
     [Fact]
     public void MySqlCheck()
@@ -65,5 +82,22 @@ public class DBOptionTests
         Assert.Equal(new[] { "ann", "bob" }, Names(db.getAccTable(Acc, "select name from people order by id")));
         Assert.Null(db.getAccTable(Acc, "select * from missing"));
         Assert.Contains("no such table", db.errMessage);
+    }
+
+    [Fact]
+    public void QueryMatchingNoRowsGivesEmptyTableNotNull()
+    {
+        Assert.Empty(db.getMSTable(Ms, "select name from people where id = 0").Rows);
+        Assert.Empty(db.getAccTable(Acc, "select name from people where id = 0").Rows);
+        Assert.Empty(db.getMyTable(My, "select name from people where id = 0").Rows);
+    }
+
+    [Fact]
+    public void MalformedConnectionStringThrowsToCallerAndSetsNoErrMessage()
+    {
+        Assert.ThrowsAny<System.ArgumentException>(() => db.ISMSConnection("nonsense"));
+        Assert.ThrowsAny<System.ArgumentException>(() => db.getAccTable("nonsense", "select 1"));
+        Assert.ThrowsAny<System.ArgumentException>(() => db.ISMYConnection("nonsense"));
+        Assert.Null(db.errMessage);
     }
 }
