@@ -10,8 +10,8 @@ public class DBOptionTests
 {
     const string Ms = "Server=127.0.0.1;Database=demo;User Id=demo;Password=demo";
     const string My = "server=127.0.0.1;user id=demo;password=demo;database=demo";
-    static readonly string File = Path.Combine(Path.GetTempPath(), "dboption-tests.db");
-    static readonly string Acc = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + File;
+    static readonly string SqliteFile = Path.Combine(Path.GetTempPath(), "dboption-tests.db");
+    static readonly string Acc = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + SqliteFile;
     readonly DBOption db = new DBOption();
 
     static DBOptionTests()
@@ -20,8 +20,8 @@ public class DBOptionTests
         my.Open();
         new MySqlCommand("CREATE TABLE IF NOT EXISTS people (id INT, name VARCHAR(20)); DELETE FROM people", my).ExecuteNonQuery();
         Insert(new MySqlCommand("INSERT INTO people VALUES (1, @a), (2, @b)", my));
-        System.IO.File.Delete(File);
-        using var sqlite = new SqliteConnection("Data Source=" + File);
+        File.Delete(SqliteFile);
+        using var sqlite = new SqliteConnection("Data Source=" + SqliteFile);
         sqlite.Open();
         new SqliteCommand("CREATE TABLE people (id INT, name TEXT)", sqlite).ExecuteNonQuery();
         Insert(new SqliteCommand("INSERT INTO people VALUES (1, @a), (2, @b)", sqlite));
