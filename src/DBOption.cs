@@ -5,12 +5,12 @@ using System.Data.OleDb;//MS ACCESS数据库的驱动程序
 using MySql.Data.MySqlClient;//MYSQL数据库的驱动程序
 namespace 百度主动推送
 {
-    /// <summary>
-    /// Holds the message of the most recent failure from any method. It is set only on failure and
-    /// never cleared, so after a later success it still shows the old error.
-    /// </summary>
     class DBOption
     {
+        /// <summary>
+        /// Holds the message of the most recent failure from any method. It is set only on failure and
+        /// never cleared, so after a later success it still shows the old error.
+        /// </summary>
         public string errMessage;
         public DBOption()
         {
