@@ -19,13 +19,13 @@ namespace 百度主动推送
         /// <summary>
         /// 判断当前SQLServer数据库连接
         /// </summary>
-        /// <param name="cc">传入连接</param>
+        /// <param name="strCon">传入连接</param>
         /// <returns></returns>
-        public bool ISMSConnection(string cc)
+        public bool ISMSConnection(string strCon)
         {
             // The connection is built outside the try, so a malformed connection string throws
             // here to the caller, and errMessage is not set.
-            SqlConnection mssqlConn = new SqlConnection(cc);
+            SqlConnection mssqlConn = new SqlConnection(strCon);
             try
             {
                 mssqlConn.Open();//尝试打开数据库链接
@@ -51,15 +51,15 @@ namespace 百度主动推送
         /// [version7] 一个.NET Framework 数据提供程序用来与版本7.0(或更高版本)的Microsoft SQL Server 数据源进行交互。使用 SqlConnection 对象。
         /// MS SQL Server 数据提供程序可以用来连接Microsoft SQL Server 7.0 或更高版本的 Microsoft SQL Server 数据源。
         /// </summary>
-        /// <param name="conStr1">数据库连接字符串</param>
+        /// <param name="strCon">数据库连接字符串</param>
         /// <param name="sql">sql语句</param>
         /// <returns></returns>
-        public DataTable getMSTable(string conStr1, string sql)
+        public DataTable getMSTable(string strCon, string sql)
         {
             // A query that matches no rows still returns this empty table, so null means only that
             // the query failed.
             DataTable dt = new DataTable();
-            SqlConnection myConnection = new SqlConnection(conStr1);
+            SqlConnection myConnection = new SqlConnection(strCon);
             string sqlstr = sql;
             try
             {
@@ -87,13 +87,13 @@ namespace 百度主动推送
         /// <summary>
         /// 判断当前ACCESS数据库连接
         /// </summary>
-        /// <param name="cc">传入连接</param>
+        /// <param name="strCon">传入连接</param>
         /// <returns></returns>
-        public bool ISAccConnection(string cc)
+        public bool ISAccConnection(string strCon)
         {
             // As with the SQL Server check, a malformed OLE DB string throws here, outside the
             // try.
-            OleDbConnection myAcConn = new OleDbConnection(cc);
+            OleDbConnection myAcConn = new OleDbConnection(strCon);
             try
             {
                 myAcConn.Open();//尝试打开数据库链接
@@ -149,13 +149,13 @@ namespace 百度主动推送
         /// <summary>
         /// 判断当前MySQL数据库连接
         /// </summary>
-        /// <param name="cc">传入连接</param>
+        /// <param name="strCon">传入连接</param>
         /// <returns></returns>
-        public bool ISMYConnection(string cc)
+        public bool ISMYConnection(string strCon)
         {
             // A malformed MySQL connection string throws here, outside the try, and errMessage is
             // not set.
-            MySqlConnection myConn = new MySqlConnection(cc);
+            MySqlConnection myConn = new MySqlConnection(strCon);
             try
             {
                 myConn.Open();//尝试打开数据库链接
