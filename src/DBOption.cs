@@ -60,12 +60,11 @@ namespace 百度主动推送
             // the query failed.
             DataTable dt = new DataTable();
             SqlConnection myConnection = new SqlConnection(strCon);
-            string sqlstr = sql;
             try
             {
                 myConnection.Open(); //连接数据库   
                 //SqlDataAdapter用来从数据库中获取数据(即：将数据填充到DataSet、DataTable类的实例中+更新数据库)
-                SqlDataAdapter da = new SqlDataAdapter(sqlstr, myConnection);//（sql语句执行集）新建一个SqlDataAdapter的执行集合
+                SqlDataAdapter da = new SqlDataAdapter(sql, myConnection);//（sql语句执行集）新建一个SqlDataAdapter的执行集合
                 // The connection is already open, so Fill leaves it open, and the finally block
                 // closes it.
                 da.Fill(dt);//调用Fill方法，将数据库中的查询数据集，append到dt中*****Fill 调用多次时，更新dt
